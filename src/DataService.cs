@@ -5,6 +5,7 @@ using UnityEngine;
 using SQLite4Unity3d;
 using System.IO;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 // This class in charge of everything database-related
 public class DataService
