@@ -730,6 +730,7 @@ public class ManualLogic : MonoBehaviour
         if (!visibility)
         {
             visible = false;
+            blocker.SetActive(false);
         }
     }
 }
