@@ -50,8 +50,8 @@ public class MapLogic : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        MapTutorial();
         zeppelinScript.CanMove(true);
+        MapTutorial();
         GameSettings.manualScript.ManualVisibility(true);
 
 
