@@ -165,9 +165,9 @@ public class TurnBasedCombat : MonoBehaviour {
 					}
 				}
 			}
+			midScreenText.text = attackText;
 			UpdateMainCharacterHP ();
 			UpdateVilainharacterHP ();
-			midScreenText.text = attackText;
 			// Hide question
 			questionScript.HideQuestion();
 			if (hasEnded) {
