@@ -112,7 +112,7 @@ public class GenerateNotes : MonoBehaviour
 
     Button continueButton = winUI.transform.Find("ContinueButton").GetComponent<Button>();
 
-    continueButtonText = continueButton.transform.GetComponentInChildren<Text>();
+    continueButtonText = continueButton.transform.GetComponentInChildren<Text>(true);
 
     Transform scoreContent = winUI.transform.Find("ScoreContent");
 

@@ -44,7 +44,7 @@ public class TradeMarkWinVerification : MonoBehaviour {
         winSource = sounds.transform.FindChild("Win Sound").GetComponent<AudioSource>();
         winText = winUI.transform.Find("WinText").GetComponent<Text>();
         Button continueButton = winUI.transform.Find("ContinueButton").GetComponent<Button>();
-        continueButtonText = continueButton.transform.GetComponentInChildren<Text>();
+        continueButtonText = continueButton.transform.GetComponentInChildren<Text>(true);
         Transform scoreContent = winUI.transform.Find("ScoreContent");
         timeSText = scoreContent.Find("TimeSText").GetComponent<Text>();
         scoreText = scoreContent.Find("ScoreText").GetComponent<Text>();
