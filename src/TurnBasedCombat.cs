@@ -67,7 +67,7 @@ public class TurnBasedCombat : MonoBehaviour {
 		vilainCharacterInitialHP = vilainCharacterHP;
 		source = gameObject.AddComponent<AudioSource> ();
 		winText = winUI.transform.Find ("WinText").GetComponent<Text> ();
-		continueButtonText = winUI.transform.Find ("ContinueButton").GetComponent<Button> ().transform.GetComponentInChildren<Text> ();
+		continueButtonText = winUI.transform.Find ("ContinueButton").GetComponent<Button> ().transform.GetComponentInChildren<Text> (true);
 		Transform scoreContent = winUI.transform.Find ("ScoreContent");
 		hpText = scoreContent.Find ("HPText").GetComponent<Text> ();
 		finalScoreText = scoreContent.Find ("FinalScoreText").GetComponent<Text> ();

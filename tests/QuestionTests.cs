@@ -53,8 +53,6 @@ public class QuestionTests
             }
             build(logic);
             logic.SetActive(true);
-            // The combat looks up the win UI's texts among active objects as it wakes; hidden for play.
-            if (winUI) winUI.SetActive(false);
         });
         SceneManager.LoadScene(scene);
         Host.Step(); Host.Step();
@@ -172,6 +170,7 @@ public class QuestionTests
         replay.AddComponent<Button>().onClick.AddListener(c.ReplayOrContinue);
         replay.SetActive(false);
         key.SetActive(false);
+        winUI.SetActive(false);
     }
 
     AudioClip Played() { return display.GetComponent<AudioSource>().playedOnce.Single(); }
