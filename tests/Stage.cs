@@ -67,6 +67,12 @@ public static class Stage
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
     }
 
+    /// <summary>Runs the action and fails if it has not ended within ten seconds: a loop that never ends.</summary>
+    public static void Ends(Action action)
+    {
+        Assert.True(System.Threading.Tasks.Task.Run(action).Wait(10000), "did not end");
+    }
+
     /// <summary>A tap at a screen point: a touch that begins in one frame and ends in the next.</summary>
     public static void Tap(Vector2 position)
     {
