@@ -29,9 +29,9 @@ public class DetectOutsideFrustum : MonoBehaviour
 
             Plane[] frustumPlanes = GeometryUtility.CalculateFrustumPlanes(Camera.main);
 
-            for (byte i = 0; i < ObjectPooler.current.pooledObjectsKeys.Count; i++)
+            for (int i = 0; i < ObjectPooler.current.pooledObjectsKeys.Count; i++)
             {
-                for (byte j = 0; j < ((List<GameObject>)ObjectPooler.current.pooledObjects[ObjectPooler.current.pooledObjectsKeys[i]]).Count; j++)
+                for (int j = 0; j < ((List<GameObject>)ObjectPooler.current.pooledObjects[ObjectPooler.current.pooledObjectsKeys[i]]).Count; j++)
                 {
                     Transform child = ((List<GameObject>)ObjectPooler.current.pooledObjects[ObjectPooler.current.pooledObjectsKeys[i]])[j].transform;
 

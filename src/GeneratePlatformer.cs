@@ -251,7 +251,7 @@ public class GeneratePlatformer : MonoBehaviour
     /// </summary>
     void CreatePickups()
     {
-        if (AllPickupsCreated())
+        if (!createPickups || AllPickupsCreated())
         {
             return;
         }

@@ -201,7 +201,7 @@ public class GenerateRunner : MonoBehaviour
 
     void CreatePickup(float obstacleDistance)
     {
-        if (AllPickupsCreated())
+        if (!createPickups || AllPickupsCreated())
             return;
         
         float start = Mathf.Max(lastObstacleX + minDistToLastObstacle, lastPickupX + minDistToLastPickup);

@@ -50,8 +50,8 @@ public class ObjectPooler : MonoBehaviour
         pooledObjects = new Hashtable();
         List<GameObject> objectList;
         GameObject newObj;
-        short numOfChild = 0;
-        byte i, j;
+        int numOfChild = 0;
+        int i, j;
 
         for (i = 0; i < pooledAmounts.Count; i++)
         {
@@ -59,7 +59,7 @@ public class ObjectPooler : MonoBehaviour
             numOfChild = 0;
             if (pooledObjectsParents[i] != null)
             {
-                numOfChild = (short)pooledObjectsParents[i].childCount;
+                numOfChild = pooledObjectsParents[i].childCount;
                 for (j = 0; j < numOfChild; j++)
                 {
                     objectList.Add(pooledObjectsParents[i].GetChild(j).gameObject);
@@ -95,7 +95,7 @@ public class ObjectPooler : MonoBehaviour
             return null;
         }
 
-        byte i, j;
+        int i, j;
         for (i = 0; i < gameObjects.Count; i++)
         {
             if (!gameObjects[i].activeInHierarchy)
@@ -104,7 +104,7 @@ public class ObjectPooler : MonoBehaviour
             }
         }
 
-        byte positionPrefab = (byte)pooledObjectsPrefabs.Count;
+        int positionPrefab = pooledObjectsPrefabs.Count;
         for (j = 0; j < pooledObjectsKeys.Count; j++)
         {
             if (pooledObjectsKeys[j].Equals(key))

@@ -132,7 +132,7 @@ public class PlatformerLogic : MonoBehaviour
     /// </summary>
     public void ResetTutorial()
     {
-        if (won)
+        if (hasEnded)
         {
             return;
         }

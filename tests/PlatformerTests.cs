@@ -83,7 +83,7 @@ public class PlatformerTests
         return character;
     }
 
-    static void Platformer(float distance, short[] numbers, bool cull)
+    static void Platformer(float distance, short[] numbers, bool cull, bool pickups = true)
     {
         PlatformerCharacter2D character = Player(-2, 0.3f, false, numbers);
         GameObject canvas = counts[0].transform.parent.gameObject;
@@ -111,7 +111,7 @@ public class PlatformerTests
         GeneratePlatformer gen = go.AddComponent<GeneratePlatformer>();
         gen.numberPlatformTypes = 1; gen.maxNumberPlatforms = 5; gen.maxPlatformsJumpDistance = 2; gen.platformSizeX = 2;
         gen.fixedHeightPlatform = 2.5f; gen.maxPlatformRotation = 10; gen.platformGenerationHeight = 10; gen.numberPickups = numbers;
-        gen.createWalls = true; gen.wallSizeY = 5; gen.wallLeftPosition = -4; gen.wallRightPosition = 8;
+        gen.createWalls = true; gen.createPickups = pickups; gen.wallSizeY = 5; gen.wallLeftPosition = -4; gen.wallRightPosition = 8;
         gen.wallGenerationHeight = 10; gen.initialLastWallPositionY = -5;
         go.SetActive(true);
         character.pickupCollectionFunctions.AddListener(gen.PickupCollected);
@@ -218,9 +218,10 @@ public class PlatformerTests
     [Fact]
     public void PlatformerEndsOnceOnAnObstacleAndRetryReloadsItWithoutTheTutorial()
     {
-        Load(3, "TradeMarkPlatformer", () => Platformer(30, new short[] { 2, 1 }, true));
+        Load(3, "TradeMarkPlatformer", () => Platformer(30, new short[] { 2, 1 }, true, false));
         Host.Run(4.1f);
         Assert.Equal(2, Climb(2));
+        Assert.Empty(Active("Pickup0", "Pickup1"));
         Fly(spikes.transform.position);
         Hit();
         Assert.Equal(("Game over!", "Retry", true), (mid.text, retry.text, replay.activeSelf));
@@ -261,7 +262,7 @@ public class PlatformerTests
         Assert.Empty(Host.Exceptions);
     }
 
-    static void Runner()
+    static void Runner(bool pickups)
     {
         PlatformerCharacter2D character = Player(0, 0.5f, true, new short[] { 3, 2 });
         counts[0].transform.parent.gameObject.SetActive(true);
@@ -278,7 +279,7 @@ public class PlatformerTests
         gen.generationDistance = 20; gen.lastInitialPlatformPositionX = 15; gen.platformSizeX = 4; gen.platformCreateDistance = 4;
         gen.createObstacles = true; gen.nObstacles = 2; gen.obstacleY = 1; gen.beforeInitialObstaclePositionX = 10;
         gen.minDistToLastObstacle = 3; gen.maxDistToLastObstacle = 12; gen.obstacleSizeX = 1;
-        gen.pickupY = 3; gen.beforeInitialPickupPositionX = 5; gen.numberPickups = new short[] { 3, 2 }; gen.minDistToLastPickup = 4;
+        gen.createPickups = pickups; gen.pickupY = 3; gen.beforeInitialPickupPositionX = 5; gen.numberPickups = new short[] { 3, 2 }; gen.minDistToLastPickup = 4;
         go.SetActive(true);
         character.pickupCollectionFunctions.AddListener(gen.PickupCollected);
         Platformer2DUserControl control = player.GetComponent<Platformer2DUserControl>();
@@ -290,7 +291,7 @@ public class PlatformerTests
     [Fact]
     public void RunnerGeneratesAheadOfTheRunningPlayerOpensEachTutorialOnceAndCountsPickups()
     {
-        Load(1, "InventionsRunner", Runner);
+        Load(1, "InventionsRunner", () => Runner(true));
         string[] keys = { "Platform", "Obstacle0", "Obstacle1", "Pickup0", "Pickup1" };
         HashSet<(string key, float x)> seen = new HashSet<(string, float)>();
         List<string> shown = new List<string>();
@@ -333,5 +334,37 @@ public class PlatformerTests
         Host.Run(2 * Host.frameTime);
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void RunnerWithoutPickupsPlacesObstaclesOnly()
+    {
+        Load(1, "InventionsRunner", () => Runner(false));
+        Assert.NotEmpty(Active("Obstacle0", "Obstacle1"));
+        Assert.Empty(Active("Pickup0", "Pickup1"));
+    }
+
+    // A pool of 256 placed objects in a column down from the camera, all active: it loads, grows, and
+    // one pass of each frustum check ends, culling those past 5 under the view, reporting those past 5 under its top.
+    [Fact]
+    public void APoolPast255ObjectsGrowsAndOnePassOfEachFrustumCheckEnds()
+    {
+        Stage.Reset("Map");
+        new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        GameObject prefab = Prefab("Obstacle", 0, 1);
+        Pool(true, ("Obstacle0", prefab, 0));
+        for (int y = 0; y < 256; y++)
+            ((GameObject)UnityEngine.Object.Instantiate(prefab, new Vector3(0, -y, 0), Quaternion.identity)).transform.parent = pooler.pooledObjectsParents[0];
+        Stage.Ends(Host.Step);
+        Stage.Ends(() => Assert.False(pooler.GetPooledObject("Obstacle0").activeSelf));
+        GameObject go = new GameObject("Game Logic");
+        DetectOutsideFrustum under = go.AddComponent<DetectOutsideFrustum>();
+        DetectInsideFrustum inside = go.AddComponent<DetectInsideFrustum>();
+        under.checkUnder = inside.checkUnder = true;
+        List<Transform> seen = new List<Transform>();
+        Stage.Ends(() => under.DetectObjectsOutsideFrustum().MoveNext());
+        Stage.Ends(() => inside.DetectObjectsInsideFrustum(seen.Add).MoveNext());
+        Assert.Equal(10, Active("Obstacle0").Count());
+        Assert.Equal(Active("Obstacle0").Skip(1), seen);
     }
 }
