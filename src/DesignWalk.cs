@@ -18,8 +18,8 @@ public class DesignWalk : MonoBehaviour {
 		Vector3 mousePosition = new Vector3(touchPosition.x, touchPosition.y, 0);
 		Vector3 touched = Camera.main.ScreenToWorldPoint(mousePosition);
 		float magnitude = 15.09f;
-		float x = Mathf.Sin (ground.transform.rotation.z) * magnitude;
-		float y = Mathf.Cos (ground.transform.rotation.z) * magnitude;
+		float x = Mathf.Sin (ground.transform.eulerAngles.z * Mathf.Deg2Rad) * magnitude;
+		float y = Mathf.Cos (ground.transform.eulerAngles.z * Mathf.Deg2Rad) * magnitude;
 		Vector2 normal = new Vector2(-x, y).normalized;
 		Plane p1 = new Plane(normal, ground.transform.position);
 		ground.SetActive(p1.GetSide(touched));

@@ -190,6 +190,11 @@ public class MobileInput : MonoBehaviour
     private Vector2 touchInitialPosition;
 
     /// <summary>
+    /// The mouse position in the last frame, to tell a held mouse that moved from one kept still.
+    /// </summary>
+    private Vector3 lastMousePosition;
+
+    /// <summary>
     /// References to graphic raycaster to check if it the input was dispatched over a button.
     /// </summary>
     private GraphicRaycaster[] raycasters;
@@ -228,12 +233,13 @@ public class MobileInput : MonoBehaviour
             }
             if (Input.GetMouseButton(0))
             {
-                HandleTouch(10, Input.mousePosition, TouchPhase.Moved);
+                HandleTouch(10, Input.mousePosition, Input.mousePosition == lastMousePosition ? TouchPhase.Stationary : TouchPhase.Moved);
             }
             if (Input.GetMouseButtonUp(0))
             {
                 HandleTouch(10, Input.mousePosition, TouchPhase.Ended);
             }
+            lastMousePosition = Input.mousePosition;
         }
     }
 

@@ -39,7 +39,10 @@ public class MoveObject : MonoBehaviour
     {
       StartCoroutine("Move");
     }
+  }
 
+  IEnumerator Move()
+  {
     if (audioSource != null)
     {
       //looping sound effect
@@ -51,15 +54,12 @@ public class MoveObject : MonoBehaviour
       //Plays the sound
       audioSource.Play(0);
     }
-  }
 
-  IEnumerator Move()
-  {
     Vector3 newPosition = transform.localPosition;
 
     while (Vector3.Distance(newPosition , goal) > limit || !setLimit)
     {
-      newPosition += (Time.deltaTime * speed);
+      newPosition = setLimit ? Vector3.MoveTowards(newPosition, goal, (Time.deltaTime * speed).magnitude) : newPosition + Time.deltaTime * speed;
 
       transform.localPosition = newPosition;
 
@@ -84,5 +84,9 @@ public class MoveObject : MonoBehaviour
   public void StopMovement()
   {
     StopCoroutine("Move");
+    if (audioSource != null)
+    {
+      audioSource.Stop();
+    }
   }
 }

@@ -96,7 +96,7 @@ public class TurnBasedCombat : MonoBehaviour {
 
 	void Update () {
 		if (Input.GetKeyDown (KeyCode.Escape)) {
-			if (GameSettings.manualScript.Visible) {
+			if (GameSettings.manualScript && GameSettings.manualScript.Visible) {
 				GameSettings.manualScript.ChangeManualVisibility ();
 			} else {
 				BackButton();
@@ -230,7 +230,7 @@ public class TurnBasedCombat : MonoBehaviour {
 				continueButtonText.text = languageScript.GetString ("TurnBasedCombat", "continue");
 				hpText.text = languageScript.GetString ("TurnBasedCombat","playerHP") + ": " + mainCharacterHP;
 				StartCoroutine (GameSettings.GetGeneralFunctionsScript().IncreaseScore(scoreText, completionScore, timeShowScore, "score"));
-				StartCoroutine (GameSettings.GetGeneralFunctionsScript().IncreaseScore(finalScoreText, GameSettings.islandScore[GameSettings.selectedIsland] + completionScore, timeShowScore, "islandScore"));
+				StartCoroutine (GameSettings.GetGeneralFunctionsScript().IncreaseScore(finalScoreText, (GameSettings.selectedIsland != -1 ? GameSettings.islandScore[GameSettings.selectedIsland] : 0) + completionScore, timeShowScore, "islandScore"));
 				key.SetActive (true);
 				winUI.SetActive (true);
 			}
@@ -296,7 +296,9 @@ public class TurnBasedCombat : MonoBehaviour {
 
 	// To be called by key action 
 	public void BackButton () {
-		GameSettings.tutorialScript.StopTutorial ();
+		if (GameSettings.tutorialScript != null) {
+			GameSettings.tutorialScript.StopTutorial ();
+		}
 		SceneManager.LoadScene("Map");
 	}
 
@@ -307,7 +309,9 @@ public class TurnBasedCombat : MonoBehaviour {
 		if (GameSettings.manualScript) {
 			GameSettings.manualScript.ManualVisibility (false);
 		}
-		if (won) {
+		if (won && GameSettings.selectedIsland == -1) {
+			SceneManager.LoadScene ("Map");
+		} else if (won) {
 			GameSettings.UpdateIslandScore (completionScore, GameSettings.selectedIsland);
 			SceneManager.LoadScene (GameSettings.GetNextScene (GameSettings.selectedIsland));
 		} else {

@@ -36,7 +36,7 @@ public class WalkSound : MonoBehaviour
     /// </summary>
     public void PlayWalkSound()
     {
-        if (sounds != null)
+        if (sounds != null && sounds.Count > 0)
         {
             source.PlayOneShot(sounds[Random.Range(0, sounds.Count)], volume);
         }

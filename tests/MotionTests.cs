@@ -226,7 +226,13 @@ public class MotionTests
         move.moveAtStart = move.setLimit = true; move.speed = new Vector3(0, 1, 0); move.limit = 0.05f; move.goal = new Vector3(0, 2, 0);
         AudioSource audio = move.audioSource = lift.AddComponent<AudioSource>();
         move.elevatorMoving = new AudioClip(); move.elevatorStop = new AudioClip();
-        foreach (GameObject go in new[] { front, back, wheel, lift }) go.SetActive(true);
+        // A fast elevator steps 7/60 a frame, past its goal's small band.
+        GameObject fastLift = Off("Fast Elevator");
+        MoveObject fast = fastLift.AddComponent<MoveObject>();
+        fast.moveAtStart = fast.setLimit = true; fast.speed = new Vector3(0, 7, 0); fast.limit = 0.01f; fast.goal = move.goal;
+        AudioSource fastAudio = fast.audioSource = fastLift.AddComponent<AudioSource>();
+        fast.elevatorStop = move.elevatorStop;
+        foreach (GameObject go in new[] { front, back, wheel, lift, fastLift }) go.SetActive(true);
         Host.Step();
         Assert.True(audio.isPlaying && audio.loop && audio.clip == move.elevatorMoving);
         player.transform.position = new Vector3(23, 0, 0);
@@ -242,6 +248,8 @@ public class MotionTests
         Assert.InRange(lift.transform.localPosition.y, 1.95f, 2);
         Assert.False(audio.isPlaying || audio.loop);
         Assert.Equal(move.elevatorStop, Assert.Single(audio.playedOnce));
+        Assert.Equal(move.goal, fastLift.transform.localPosition);
+        Assert.Equal(move.elevatorStop, Assert.Single(fastAudio.playedOnce));
         Assert.Equal(0.2f, backRenderer.material.mainTextureOffset.x, 4);
         scroller.ContinueMoving();
         Assert.Equal(0.5f, backRenderer.material.mainTextureOffset.x, 4);

@@ -243,6 +243,12 @@ public class WalkTests
     public void DesignGroundFollowsTheTouchedSideUpToMaxTriggerPosX()
     {
         Walk w = Open(0, 0);
+        // The ground turned 30 degrees: its line rises through (0, -2) with slope 0.577.
+        w.ground.transform.eulerAngles = new Vector3(0, 0, 30);
+        Stage.Tap(Screen(2, -1.2f));
+        Assert.False(w.ground.activeSelf);
+        Stage.Tap(Screen(-2, -2.8f));
+        Assert.True(w.ground.activeSelf);
         Stage.Tap(Screen(0, -3));
         Assert.False(w.ground.activeSelf);
         Host.Touch(new Touch { fingerId = 0, position = Screen(0, -3), phase = TouchPhase.Began });
