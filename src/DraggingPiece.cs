@@ -35,6 +35,8 @@ public class DraggingPiece : MonoBehaviour
 			touchedObject = hit.transform;
 			touchedObjectInitialPosition = touchPosition;
 		}
+		else
+			touchedObject = null;
 	}
 
 	/// <summary>
@@ -56,7 +58,7 @@ public class DraggingPiece : MonoBehaviour
 		touchedObject = hit.transform;
 		var finalVector = touchedObject.localRotation.eulerAngles;
 		finalVector.z += 90;
-		finalVector.z = (int) finalVector.z;
+		finalVector.z = Mathf.Round(finalVector.z);
 
 		if (finalVector.z == 360)
 			finalVector.z = 0;
@@ -117,7 +119,7 @@ public class DraggingPiece : MonoBehaviour
 		}
 
 		//Change to the new position
-		if (spaceFound)
+		if (spaceFound && touchedObject != null)
 			touchedObject.localPosition = new Vector3(possibleFollowPosition.x, possibleFollowPosition.y, 0);
 	}
 

@@ -73,6 +73,8 @@ public class GenerateNotes : MonoBehaviour
 
   private DetectOutsideFrustum detectOutsideFrustumScript;
 
+  private IEnumerator detectOutsideFrustum;
+
   private MoveObject moveObjectScript;
 
   private AudioSource notesSounds;
@@ -159,7 +161,7 @@ public class GenerateNotes : MonoBehaviour
       }
 
       //Wait before generating the next note
-      yield return new WaitForSeconds(0.2f);
+      yield return new WaitForSeconds(notesGenerationTime);
     }
   }
 
@@ -232,7 +234,7 @@ public class GenerateNotes : MonoBehaviour
     lastNoteY += noteDistanceY;
 
     //Calculate lateral position of the given string
-    float x = ((selectedString - (numberStrings / 2 - .5f)) * distanceBetweenStrings);
+    float x = ((selectedString - (numberStrings / 2f - .5f)) * distanceBetweenStrings);
 
     return new Vector3(x, lastNoteY, 0);
   }
@@ -240,10 +242,10 @@ public class GenerateNotes : MonoBehaviour
   void StopGeneration()
   {
     //Stop detecting notes in frustum
-    StopCoroutine(detectOutsideFrustumScript.DetectObjectsOutsideFrustum());
+    StopCoroutine(detectOutsideFrustum);
 
     //Stop specific method from running
-    StopCoroutine(MoveNotes());
+    StopCoroutine("MoveNotes");
 
     //End game
     moveObjectScript.StopMovement();
@@ -287,7 +289,8 @@ public class GenerateNotes : MonoBehaviour
     tutorialOn = false;
 
     //Resume detecting outside of frustum
-    StartCoroutine(detectOutsideFrustumScript.DetectObjectsOutsideFrustum());
+    detectOutsideFrustum = detectOutsideFrustumScript.DetectObjectsOutsideFrustum();
+    StartCoroutine(detectOutsideFrustum);
 
     //Note generation
     StartCoroutine("MoveNotes");
@@ -326,6 +329,9 @@ public class GenerateNotes : MonoBehaviour
     //Stop move so that player looks at tutorial
     StopCoroutine("MoveNotes");
 
+    //Stop detecting notes in frustum
+    StopCoroutine(detectOutsideFrustum);
+
     //Stop string movement
     moveObjectScript.StopMovement();
 
@@ -363,7 +369,7 @@ public class GenerateNotes : MonoBehaviour
     if (coll)
     {
       //Get what string was touched
-      byte selectedString = (byte)((coll.transform.localPosition.x / distanceBetweenStrings) + (numberStrings / 2 - .5f));
+      byte selectedString = (byte)Mathf.RoundToInt((coll.transform.localPosition.x / distanceBetweenStrings) + (numberStrings / 2f - .5f));
 
       //Note sound
       notesSounds.PlayOneShot(sounds[selectedString], 0.5f);

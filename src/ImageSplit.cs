@@ -58,8 +58,8 @@ public class ImageSplit : MonoBehaviour
     backgroundImage.transform.localPosition = newBackgroundPosition;
 
     //Calculate the width and heigth for each tile
-    tileWidth = source.width / nSize;
-    tileHeight = source.height / nSize;
+    tileWidth = source.width / (float)nSize;
+    tileHeight = source.height / (float)nSize;
 
     //Calculate the actual distance between two tiles
     tileDistance = source.height / 1000f;
@@ -178,7 +178,7 @@ public class ImageSplit : MonoBehaviour
     verifyScript.SetTiles();
 
     //Move empty space to its position
-    GameObject.Find("Empty Space").transform.position = new Vector3 (2.048f , -2.048f , 0f);
+    GameObject.Find("Empty Space").transform.position = TilePositioning(nSize * nSize - 1);
   }
 
   Vector2 TilePositioning(int pos)

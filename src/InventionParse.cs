@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -56,7 +57,7 @@ public class InventionParse
 				foreach (XmlNode coord in pos.ChildNodes)
 				{
 					currentPosition = coord.InnerText;
-					tempPos[i] = float.Parse(currentPosition);
+					tempPos[i] = float.Parse(currentPosition, CultureInfo.InvariantCulture);
 					i++;
 				}
 

@@ -23,7 +23,7 @@ public class Placement : MonoBehaviour
 		Vector3 piecePos = transform.position;
 		if (piecePos.Equals(place.transform.position))
 		{
-			if (transform.rotation.eulerAngles.z == correctRot)
+			if (Mathf.Abs(Mathf.DeltaAngle(transform.rotation.eulerAngles.z, correctRot)) < 1)
 			{
 				wellPlaced = true;
 			}

@@ -2,6 +2,7 @@
 // root that then wakes them, as a loaded scene does; the host taps and drags what it sees.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -94,7 +95,7 @@ public class MiniGameTests
 
     const float D = 2.048f;
 
-    static void Design(int n, int seed)
+    static void Design(int n, int seed, int size = 2048)
     {
         MobileInput input = Open("Design", 0);
         UnityEngine.Random.InitState(seed);
@@ -104,7 +105,7 @@ public class MiniGameTests
         DesignWinVerification win = Add<DesignWinVerification>(Go("Tiles"));
         win.timeShowScore = 1; win.verificationTime = 0.5f; win.completionScore = 1000; win.timeToSkip = 1; win.tutorialTime = 2;
         ImageSplit split = Go("Game Logic").AddComponent<ImageSplit>();
-        split.backgroundImage = Go("Background"); split.source = new Texture2D(2048, 2048); split.nSize = n;
+        split.backgroundImage = Go("Background"); split.source = new Texture2D(size, size); split.nSize = n;
         TileMovement move = split.gameObject.AddComponent<TileMovement>();
         move.emptySlot = Named("Empty Space"); move.tilesMask = 1 << 9; move.tileMovementSound = Go("Tile Sound").AddComponent<AudioSource>();
         input.tapFunctions.AddListener(move.TouchCollision);
@@ -170,6 +171,9 @@ public class MiniGameTests
                 Assert.Equal(n * n - 1, board[n * n - 1]);
                 Assert.True(Enumerable.Range(0, n * n).Sum(i => board.Skip(i + 1).Count(t => board[i] > t)) % 2 == 0, "odd shuffle " + seed);
             }
+        // Slots are a thousandth of the texture height apart.
+        Design(3, 7, 1024);
+        Assert.Equal(new Vector3(1.024f, -1.024f), Named("Empty Space").position);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -246,13 +250,19 @@ public class MiniGameTests
         // Out of every space's reach, a piece stays where it is dropped.
         Drag(pieces[0].position, new Vector3(-2, -0.8f));
         Assert.Equal(-0.8f, pieces[0].position.y, 3);
+        // A drag from the empty board to a space moves no piece.
+        Drag(new Vector3(4, 0), Children("Mounting Spaces")[0].position);
+        Assert.Equal(-0.8f, pieces[0].position.y, 3);
         foreach (Transform piece in pieces)
         {
             Placement placement = piece.GetComponent<Placement>();
+            // A hair off its angle, as the engine reads angles back.
+            piece.Rotate(0, 0, -0.00002f);
             Drag(piece.position, placement.place.transform.position + new Vector3(0.8f, -0.2f));
             Assert.Equal(placement.place.transform.position, piece.position);
-            while (Mathf.RoundToInt(piece.eulerAngles.z) != (piece == pieces[0] ? 90 : placement.correctRot)) Turn(piece);
+            for (int t = 0; t < 4 && Mathf.RoundToInt(piece.eulerAngles.z) != (piece == pieces[0] ? 90 : placement.correctRot); t++) Turn(piece);
         }
+        pieces[1].Rotate(0, 0, -0.00002f);
         // Piece 0, right at 0 degrees, is in its space at 90.
         Host.Run(1);
         Assert.False(Shown("WinUI"));
@@ -261,6 +271,20 @@ public class MiniGameTests
         Assert.Matches("^Time: 01:2\\d$", Txt("TimeSText").text);
         Assert.Equal(new Vector3(0, 1.7f), GameObject.Find("Invention(Clone)").transform.position);
         Continues(1, 1000 * multiplier);
+    }
+
+    // The spaces' file, read on a device whose decimal separator is a comma.
+    [Fact]
+    public void InventionSpacesAreReadInAnyCulture()
+    {
+        string path = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllText(path, "<inventions><invention><space><x>1.5</x><y>-2.25</y></space></invention></inventions>");
+        CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ","; comma.NumberFormat.NumberGroupSeparator = ".";
+        var inventions = new List<List<float[]>>();
+        try { CultureInfo.CurrentCulture = comma; new InventionParse(path, inventions); }
+        finally { CultureInfo.CurrentCulture = culture; System.IO.File.Delete(path); }
+        Assert.Equal(new[] { 1.5f, -2.25f }, inventions[0][0]);
     }
 
     // J11 Copyright: the notes
@@ -289,7 +313,7 @@ public class MiniGameTests
             notes.sounds.Add(new AudioClip());
         }
         notes.noteScore = 50; notes.distanceBetweenStrings = 2; notes.numberStrings = 4; notes.noteDistanceY = 1;
-        notes.notesMask = 1 << 10; notes.generationTime = 10; notes.timeShowScore = 1; notes.tutorialTime = 2;
+        notes.notesMask = 1 << 10; notes.notesGenerationTime = 0.2f; notes.generationTime = 10; notes.timeShowScore = 1; notes.tutorialTime = 2;
         (notes.zoneStart = Go("Zone Start").transform).position = new Vector3(0, -4);
         (notes.zoneEnd = Go("Zone End").transform).position = new Vector3(0, -2);
         notes.music = Sound("Background Music");
@@ -335,8 +359,9 @@ public class MiniGameTests
         Host.Run(0.2f);
         Assert.Equal("Notes: 3", Txt("NotesText").text);
         Won(150);
-        // Notes more than positionTolerance under the view are culled.
-        Assert.All(Notes(), n => Assert.Equal(n.position.y > -6, n.gameObject.activeSelf));
+        // While playing, notes more than positionTolerance under the view are culled at each check
+        // (every 0.5 s, 2.5 of fall); the checks stop at the end.
+        Assert.All(Notes(), n => Assert.True(n.gameObject.activeSelf ? n.position.y > -8.5f : n.position.y < -6));
         Continues(2, 150);
     }
 

@@ -135,8 +135,6 @@ namespace UnityEngine
             double d = rad * 180.0 / Math.PI;
             d %= 360.0;
             if (d < 0) d += 360.0;
-            double r = Math.Round(d);
-            if (Math.Abs(d - r) < 1e-4) d = r;
             if (d >= 360.0 || d == 0.0) d = 0.0; // also turns -0 into 0
             return (float)d;
         }
@@ -231,6 +229,7 @@ namespace UnityEngine
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static int RoundToInt(float f) => (int)MathF.Round(f);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float DeltaAngle(float current, float target) { float t = target - current, d = Clamp(t - MathF.Floor(t / 360f) * 360f, 0f, 360f); return d > 180f ? d - 360f : d; }
         public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
     }
 
