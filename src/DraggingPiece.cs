@@ -76,7 +76,7 @@ public class DraggingPiece : MonoBehaviour
 		if (canMoveInventions == false)
 			return;
 
-		if (touchInitialPosition.Equals(touchedObjectInitialPosition))
+		if (touchedObject != null && touchInitialPosition.Equals(touchedObjectInitialPosition))
 		{
 			var worldPoint = Camera.main.ScreenToWorldPoint(new Vector3(touchCurrentPosition.x, touchCurrentPosition.y, 0));
 			worldPoint.z = 0;

@@ -309,9 +309,7 @@ public class TurnBasedCombat : MonoBehaviour {
 		if (GameSettings.manualScript) {
 			GameSettings.manualScript.ManualVisibility (false);
 		}
-		if (won && GameSettings.selectedIsland == -1) {
-			SceneManager.LoadScene ("Map");
-		} else if (won) {
+		if (won) {
 			GameSettings.UpdateIslandScore (completionScore, GameSettings.selectedIsland);
 			SceneManager.LoadScene (GameSettings.GetNextScene (GameSettings.selectedIsland));
 		} else {
