@@ -101,6 +101,7 @@ public class DataService
                 throw new Exception("WaitForUnpack");
             }
             file = code.text;
+            code.Dispose();
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
@@ -156,10 +157,12 @@ public class DataService
             WWW dbUnpacker = new WWW(string.Format("{0}/{1}", Application.streamingAssetsPath, dbName));
             if (!WaitForUnpack(dbUnpacker))
             {
+                dbUnpacker.Dispose();
                 return;
             }
             // WriteAllBytes replaces any existing file at the destination.
             File.WriteAllBytes(src, dbUnpacker.bytes);
+            dbUnpacker.Dispose();
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {

@@ -80,12 +80,14 @@ public class Language
                 if (stopWatch.ElapsedMilliseconds > 5000)
                 {
                     Debug.Log("Could Not Open XML!");
+                    xmlData.Dispose();
                     return;
                 }
             }
 
             stopWatch.Stop();
             xmlDoc.LoadXml(xmlData.text);
+            xmlData.Dispose();
         }
         else
         {
@@ -93,11 +95,11 @@ public class Language
         }
 
         XmlNode xmlRoot = xmlDoc.DocumentElement;
-        XmlNodeList scenesNodes = xmlRoot.ChildNodes; // Get the scene list.
+        XmlNodeList scenesNodes = xmlRoot.SelectNodes("*"); // Get the scene list.
 
         foreach (XmlNode node in scenesNodes) // For each scene.
         {
-            XmlNodeList scene = node.ChildNodes;
+            XmlNodeList scene = node.SelectNodes("*");
             XmlElement element = (XmlElement)node;
             hashtable = new Hashtable();
 

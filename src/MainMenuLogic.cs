@@ -35,7 +35,7 @@ public class MainMenuLogic : MonoBehaviour
             Application.version;
 
         AudioSource audio = GameSettings.GetBackgroundMusic();
-        if (!audio.isPlaying)
+        if (GameSettings.isSoundOn && !audio.isPlaying)
         {
             audio.Play();
         }

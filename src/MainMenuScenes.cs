@@ -13,7 +13,7 @@ public class MainMenuScenes : MonoBehaviour
     private void Start()
     {
         AudioSource audio = GameSettings.GetBackgroundMusic();
-        if (!audio.isPlaying)
+        if (GameSettings.isSoundOn && !audio.isPlaying)
         {
             audio.Play();
         }

@@ -369,6 +369,7 @@ public class ManualLogic : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.Log(e.Message);
+            texts.Clear();
             textToPrint = "<size=26><b>" + languageScript.GetString("manualNotFound") + "</b></size>";
             manualExists = false;
         }
@@ -406,7 +407,7 @@ public class ManualLogic : MonoBehaviour
     /// </summary>
     private void OnGUI()
     {
-        if (!visible || Event.current.type == EventType.Repaint)
+        if (!visible)
         {
             return;
         }

@@ -66,7 +66,7 @@ public class MapLogic : MonoBehaviour
 
 
         AudioSource audio = GameSettings.GetBackgroundMusic();
-        if (!audio.isPlaying)
+        if (GameSettings.isSoundOn && !audio.isPlaying)
         {
             audio.Play();
         }

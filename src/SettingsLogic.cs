@@ -30,7 +30,7 @@ public class SettingsLogic : MonoBehaviour
     private void Start()
     {
         AudioSource audio = GameSettings.GetBackgroundMusic();
-        if (!audio.isPlaying)
+        if (GameSettings.isSoundOn && !audio.isPlaying)
         {
             audio.Play();
         }
@@ -81,6 +81,7 @@ public class SettingsLogic : MonoBehaviour
         PlayerPrefsX.SetBool("isSoundOn", isSoundOn);
         
         AudioSource audioSource = GameSettings.GetBackgroundMusic();
+        audioSource.mute = !isSoundOn;
         if (isSoundOn)
         {
             audioSource.Play();

@@ -14,12 +14,15 @@ public class SocialPlatform : MonoBehaviour {
         SignIn();
     }
 
-    public static void SignIn() {
+    public static void SignIn(System.Action<bool> signedIn = null) {
         Social.localUser.Authenticate((bool success) => {
             if(success) {
                 Debug.Log("Sign in succesfull with " + Social.localUser.userName + ".");
             } else {
                 Debug.Log("Sign in failed.");
+            }
+            if(signedIn != null) {
+                signedIn(success);
             }
         });
     }
@@ -46,22 +49,28 @@ public class SocialPlatform : MonoBehaviour {
 
     public void ShowLeaderboardUI() {
         if(!Social.localUser.authenticated) {
-            SignIn();
-            if(!Social.localUser.authenticated) {
-                Debug.Log("Something went wrong, authentication failed");
-                return;
-            }
+            SignIn((bool success) => {
+                if(!success) {
+                    Debug.Log("Something went wrong, authentication failed");
+                    return;
+                }
+                Social.ShowLeaderboardUI();
+            });
+            return;
         }
         Social.ShowLeaderboardUI();
     }
 
     public void ShowAchievementsUI() {
         if(!Social.localUser.authenticated) {
-            SignIn();
-            if(!Social.localUser.authenticated) {
-                Debug.Log("Something went wrong, authentication failed.");
-                return;
-            }
+            SignIn((bool success) => {
+                if(!success) {
+                    Debug.Log("Something went wrong, authentication failed.");
+                    return;
+                }
+                Social.ShowAchievementsUI();
+            });
+            return;
         }
         Social.ShowAchievementsUI();
     }

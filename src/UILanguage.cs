@@ -57,7 +57,7 @@ public class UILanguage : MonoBehaviour
         languagePath = Application.streamingAssetsPath;
 
         InitiateAllLanguages();
-        UpdateTexts();
+        OnLevelWasLoaded(SceneManager.GetActiveScene().buildIndex);
     }
     #endregion
 
@@ -137,7 +137,7 @@ public class UILanguage : MonoBehaviour
 
         Text[] objects = canvas.GetComponentsInChildren<Text>(true);
 
-        byte i;
+        int i;
         for (i = 0; i < objects.Length; i++)
         {
             string text = GetString(objects[i].name); // Name of the object = name of the string.

@@ -54,7 +54,7 @@ public class ZeppelinController : MonoBehaviour
 	/// </summary>
 	void UpdatePosition()
 	{
-		float distance = Vector3.Distance(target.localPosition, objectivePosition);
+		float distance = Vector3.Distance(target.anchoredPosition, objectivePosition);
 		if (distance > positionThreshold)
 		{
 			currentMovingTime += Time.deltaTime;

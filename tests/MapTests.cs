@@ -324,4 +324,34 @@ public class MapTests
         social.OpenTwitterLink();
         Assert.Equal(new[] { "https://pt-pt.facebook.com/ExampleIslandGame/", "https://twitter.com/exampleislandgame" }, Host.OpenedUrls);
     }
+
+    // A platform whose sign-in answers later, as a real one does.
+    class LaterSignIn : UnityEngine.SocialPlatforms.ISocialPlatform, UnityEngine.SocialPlatforms.ILocalUser
+    {
+        public System.Action<bool> answer;
+        public int boards, achievements;
+        public UnityEngine.SocialPlatforms.ILocalUser localUser { get { return this; } }
+        public void Authenticate(System.Action<bool> callback) { answer += callback; }
+        public bool authenticated { get; set; }
+        public string userName { get { return "Ana"; } }
+        public void ReportProgress(string id, double progress, System.Action<bool> callback) { }
+        public void ReportScore(long score, string board, System.Action<bool> callback) { }
+        public void ShowAchievementsUI() { achievements++; }
+        public void ShowLeaderboardUI() { boards++; }
+    }
+
+    [Fact]
+    public void TheSocialScreensOpenOnceTheSignInTheyStartedSucceeds()
+    {
+        Stage.Start("MainMenu");
+        Host.Step();
+        LaterSignIn platform = new LaterSignIn();
+        Social.Active = platform;
+        SocialPlatformLogic social = new GameObject("Social").AddComponent<SocialPlatformLogic>();
+        social.SocialPlatformAction(1);
+        social.SocialPlatformAction(2);
+        platform.authenticated = true;
+        platform.answer(true);
+        Assert.Equal(new[] { 1, 1 }, new[] { platform.boards, platform.achievements });
+    }
 }

@@ -97,6 +97,28 @@ public class MenuTests
     }
 
     [Fact]
+    public void AGameStartedInTheSettingsListsTheLanguagesInItsDropdown()
+    {
+        Stage.Reset("Settings");
+        PlayerPrefs.SetInt("SelectedLanguage", 1);
+        dropdown = Stage.Child("LanguageDropdown", new GameObject("Canvas")).AddComponent<Dropdown>();
+        dropdown.options.Add(new Dropdown.OptionData("Option A"));
+        FirstScene.Build();
+        Assert.Equal(new[] { "English", "Português" }, dropdown.options.Select(o => o.text));
+        Assert.Equal(1, dropdown.value);
+    }
+
+    [Fact]
+    public void ACanvasOfMoreThan255TextsGetsAllItsStrings()
+    {
+        Stage.Reset("MainMenu");
+        GameObject canvas = new GameObject("Canvas");
+        for (int i = 0; i < 256; i++) Stage.Text("version", canvas);
+        Stage.Ends(() => FirstScene.Build());
+        Assert.Equal("Version ", canvas.transform.GetChild(255).GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void TheStoryShowsEachPartAfterItsFadeThenSavesItselfAndLoadsTheMainMenu()
     {
         Boot(false);
@@ -217,13 +239,13 @@ public class MenuTests
     public void SoundOffMutesEveryAudioSourceOfTheNextSceneAndSoundOnUnmutesThem()
     {
         Boot(true, soundOn: 0);
-        Assert.True(music.isPlaying);
+        Assert.False(music.isPlaying);
         Assert.True(music.mute && waves.mute);
 
         Go("Settings");
-        Assert.False(toggle.isOn);
+        Assert.False(toggle.isOn || music.isPlaying);
         toggle.isOn = true;
-        Assert.True(music.isPlaying);
+        Assert.True(music.isPlaying && !music.mute);
         Assert.True(PlayerPrefsX.GetBool("isSoundOn"));
         Back();
         Assert.Equal("MainMenu", Scene);

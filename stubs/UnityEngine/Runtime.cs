@@ -1,6 +1,7 @@
 // Engine stand-in: the player loop (Awake, Start, FixedUpdate, Update, coroutines, LateUpdate,
-// OnGUI, end-of-frame destroys and scene loads), private methods called by name as the engine
-// does, Instantiate, and the serializer's filling of public fields. No rendering, physics or audio.
+// OnGUI for the Layout and then the Repaint event, end-of-frame destroys and scene loads), private
+// methods called by name as the engine does, Instantiate, and the serializer's filling of public
+// fields. No rendering, physics or audio.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -151,7 +152,11 @@ namespace UnityEngine
             RunCoroutines();
             foreach (MonoBehaviour b in Behaviours(true)) if (b.isActiveAndEnabled) Call(b, "LateUpdate", null);
             GUI.BeginFrame();
-            foreach (MonoBehaviour b in Behaviours(true)) if (b.isActiveAndEnabled) Call(b, "OnGUI", null);
+            foreach (EventType e in new[] { EventType.Layout, EventType.Repaint })
+            {
+                Event.current.type = e;
+                foreach (MonoBehaviour b in Behaviours(true)) if (b.isActiveAndEnabled) Call(b, "OnGUI", null);
+            }
             EndOfFrame();
             Input.EndFrame();
         }

@@ -142,7 +142,7 @@ namespace UnityEngine
         public static Object Load(string path) { return prefabs.TryGetValue(path, out Object o) ? o : null; }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         public string url { get; private set; }
         public bool isDone { get { return true; } }
@@ -158,6 +158,9 @@ namespace UnityEngine
             try { bytes = File.ReadAllBytes(path); text = System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
             catch (IOException e) { bytes = new byte[0]; text = ""; error = e.Message; }
         }
+
+        // The file was read at once: there is nothing to release.
+        public void Dispose() { }
     }
 }
 
