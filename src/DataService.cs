@@ -120,8 +120,7 @@ public class DataService
 
         // The file must hold a single integer. int.Parse accepts surrounding whitespace such as a
         // trailing newline but throws on anything else.
-        int i = int.Parse(file);
-        return i;
+        return int.Parse(file);
     }
 
     /// <summary>
@@ -146,7 +145,7 @@ public class DataService
     private void CopyDB(string dbName)
     {
         // db final/new location of the file
-        string src = string.Format("{0}/{1}", Application.persistentDataPath, dbName);
+        string dest = string.Format("{0}/{1}", Application.persistentDataPath, dbName);
 
         // Only Android, iOS and Windows Store players are handled; any other player platform
         // throws.
@@ -161,22 +160,22 @@ public class DataService
                 return;
             }
             // WriteAllBytes replaces any existing file at the destination.
-            File.WriteAllBytes(src, dbUnpacker.bytes);
+            File.WriteAllBytes(dest, dbUnpacker.bytes);
             dbUnpacker.Dispose();
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
             // this is the path to your StreamingAssets in iOS
             // db is in Raw folder
-            string dest = string.Format("{0}/Raw/{1}", Application.dataPath, dbName);
-            File.Copy(dest, src, true);
+            string src = string.Format("{0}/Raw/{1}", Application.dataPath, dbName);
+            File.Copy(src, dest, true);
         }
         else if (Application.platform == RuntimePlatform.WSAPlayerARM || Application.platform == RuntimePlatform.WSAPlayerX64 || Application.platform == RuntimePlatform.WSAPlayerX86)
         {
             // we are running in Windows Store
             // db is in StreamingAssets
-            string dest = string.Format("{0}/{1}", Application.streamingAssetsPath, dbName);
-            File.Copy(dest, src, true);
+            string src = string.Format("{0}/{1}", Application.streamingAssetsPath, dbName);
+            File.Copy(src, dest, true);
         }
         else
         {

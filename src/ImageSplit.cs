@@ -39,7 +39,7 @@ public class ImageSplit : MonoBehaviour
   {
     tileList = new List<GameObject>();
 
-    //Temporary list for tamdem
+    //Temporary list of tile numbers, for the inversion count
     List<int> tempList = new List<int>();
 
     //Add 2 to the camera's orgSize for each nSize bigger than 3
@@ -147,8 +147,8 @@ public class ImageSplit : MonoBehaviour
       tempList.RemoveAt(random);
     }
 
-    //Tamdem verification
-    int tamdem = 0;
+    //Inversion count
+    int inversions = 0;
 
     for (int i = 0; i < (nSize * nSize) - 1; i++)
     {
@@ -156,13 +156,13 @@ public class ImageSplit : MonoBehaviour
       {
         if (arrayList[i] > arrayList[j])
         {
-          tamdem++;
+          inversions++;
         }
       }
     }
 
     //If the number is odd change the place of 2 tiles
-    if (tamdem % 2 == 1)
+    if (inversions % 2 == 1)
     {
       //Instantiate both objects by saving them in a variable
       Transform first = tiles.transform.GetChild(arrayList[0]);

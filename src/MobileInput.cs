@@ -253,15 +253,15 @@ public class MobileInput : MonoBehaviour
     {
         PointerEventData cursor = new PointerEventData(null);
         cursor.position = touchPosition;
-        List<RaycastResult> raysastResults = new List<RaycastResult>();
+        List<RaycastResult> raycastResults = new List<RaycastResult>();
 
         foreach (GraphicRaycaster aRaycaster in raycasters)
         {
-            aRaycaster.Raycast(cursor, raysastResults);
+            aRaycaster.Raycast(cursor, raycastResults);
 
-            foreach (RaycastResult aRaysastResult in raysastResults)
+            foreach (RaycastResult aRaycastResult in raycastResults)
             {
-                int layerValue = 1 << aRaysastResult.gameObject.layer;
+                int layerValue = 1 << aRaycastResult.gameObject.layer;
                 if ((ignoreMask.value & layerValue) > 0)
                 {
                     return;

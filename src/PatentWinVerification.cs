@@ -54,12 +54,12 @@ public class PatentWinVerification : MonoBehaviour
 		languageScript = GameSettings.GetLanguageScript();
 
 		//Gets the logic gameobject scripts
-		var objectiveFinish = GameObject.Find("Game Logic");
+		var gameLogic = GameObject.Find("Game Logic");
 
-		if (objectiveFinish != null)
+		if (gameLogic != null)
 		{
-			inventionPiecesScript = objectiveFinish.GetComponent<CreateInventionPieces>();
-			draggingScript = objectiveFinish.GetComponent<DraggingPiece>();
+			inventionPiecesScript = gameLogic.GetComponent<CreateInventionPieces>();
+			draggingScript = gameLogic.GetComponent<DraggingPiece>();
 		}
 
 		source = GetComponent<AudioSource>();
@@ -120,7 +120,7 @@ public class PatentWinVerification : MonoBehaviour
 		StartCoroutine("TimeUpdate");
 	}
 
-	IEnumerator ShowAndShowAndHideInstructions()
+	IEnumerator ShowAndHideInstructions()
 	{
 		yield return new WaitForSeconds(3);
 		winText.text = string.Empty;

@@ -60,7 +60,7 @@ public class TradeMarkWinVerification : MonoBehaviour {
             continueButtonText.text = languageScript.GetString("continue");
         }
         //Show and hide instructions
-        StartCoroutine(ShowAndShowAndHideInstructions());
+        StartCoroutine(ShowAndHideInstructions());
         StartCoroutine(CheckParts());
     }
 
@@ -70,7 +70,7 @@ public class TradeMarkWinVerification : MonoBehaviour {
         }
     }
 
-    private IEnumerator ShowAndShowAndHideInstructions() {
+    private IEnumerator ShowAndHideInstructions() {
         tutorialOn = true;
         menuPanel.SetActive(true);
         midText.text = languageScript.GetString("tradeMarkInstructions");
@@ -148,7 +148,7 @@ public class TradeMarkWinVerification : MonoBehaviour {
         }
         StopCoroutine("TimeUpdate");
         colorChangeScript.CanPaint(false);
-        StartCoroutine(ShowAndShowAndHideInstructions());
+        StartCoroutine(ShowAndHideInstructions());
     }
 
     public void Continue() {

@@ -91,7 +91,7 @@ public class TurnBasedCombat : MonoBehaviour {
 		numberCorrectAnswers = 0;
 		numberIncorrectAnswers = 0;
 		UpdateMainCharacterHP ();
-		UpdateVilainharacterHP ();
+		UpdateVilainCharacterHP ();
 	}
 
 	void Update () {
@@ -167,7 +167,7 @@ public class TurnBasedCombat : MonoBehaviour {
 			}
 			midScreenText.text = attackText;
 			UpdateMainCharacterHP ();
-			UpdateVilainharacterHP ();
+			UpdateVilainCharacterHP ();
 			// Hide question
 			questionScript.HideQuestion();
 			if (hasEnded) {
@@ -211,7 +211,7 @@ public class TurnBasedCombat : MonoBehaviour {
 		}
 	}
 
-	void UpdateVilainharacterHP (){
+	void UpdateVilainCharacterHP (){
 		if (languageScript != null) {
 			if (vilainCharacterHPText != null) {
 				vilainCharacterHPText.text = vilainCharacterHP.ToString ();

@@ -22,7 +22,7 @@ public class UILanguage : MonoBehaviour
     [Tooltip("The functions that will be invoked when the language changes.")]
     public LanguageChangeEvent languageChangesFunctions;
 
-    private static bool dropdownExists;
+    private static bool languageCanvasExists;
     private List<Language> languages;
     private byte selectedLanguage;
     private Transform canvas;
@@ -44,11 +44,11 @@ public class UILanguage : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        if (dropdownExists)
+        if (languageCanvasExists)
         {
             Destroy(gameObject);
         }
-        dropdownExists = true;
+        languageCanvasExists = true;
 
         DontDestroyOnLoad(gameObject);
 
@@ -67,7 +67,7 @@ public class UILanguage : MonoBehaviour
     /// <summary>
     /// Method to initiate the dropdown, if it exists.
     /// </summary>
-    private void IniateDropdown()
+    private void InitiateDropdown()
     {
         if (!dropdown)
         {
@@ -164,7 +164,7 @@ public class UILanguage : MonoBehaviour
         {
             dropdown = dropdownObj.GetComponent<Dropdown>();
 
-            IniateDropdown();
+            InitiateDropdown();
         }
 
         UpdateTexts();

@@ -18,7 +18,7 @@ public static class Stage
         Host.Reset(scene);
         Host.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         UnityEngine.Random.InitState(7);
-        SetStatic(typeof(UILanguage), "dropdownExists", false);
+        SetStatic(typeof(UILanguage), "languageCanvasExists", false);
         SetStatic(typeof(Tutorial), "tutorialExists", false);
         GameSettings.initialized = false;
         GameSettings.ds = null;
