@@ -65,9 +65,8 @@ public class CameraFollow : MonoBehaviour
 
 	public void RotateTarget()
 	{
-		Vector3 newCameraPos = transform.position;
 		// Only z tracks the target; x and y are restored below before aiming at it.
-		newCameraPos = cameraTarget.transform.position - offset;
+		Vector3 newCameraPos = cameraTarget.transform.position - offset;
 		newCameraPos.y = transform.position.y;
 		newCameraPos.x = transform.position.x;
 

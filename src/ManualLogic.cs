@@ -286,14 +286,14 @@ public class ManualLogic : MonoBehaviour
 
         try
         {
-            ReadFile(Application.streamingAssetsPath + "/Manual/manual_" + languageScript.GetLanguages()[((int)languageScript.GetSelectedLanguage())].LanguageName + ".xml");
+            ReadFile(Application.streamingAssetsPath + "/Manual/manual_" + languageScript.GetLanguages()[languageScript.GetSelectedLanguage()].LanguageName + ".xml");
             manualExists = true;
 
             string textBeingAdded = string.Empty;
 
             foreach (XmlNode node in nodesList)
             {
-                if (!((XmlElement)node).Name.Equals("section"))
+                if (!node.Name.Equals("section"))
                 {
                     textBeingAdded = "<size=" + (int)(int.Parse(((XmlElement)node).GetAttribute("size")) * sizeRatio) + ">" +
                         "<color=" + ((XmlElement)node).GetAttribute("color") + ">" + node.InnerText + "</color>" +

@@ -68,7 +68,7 @@ public class ObjectPooler : MonoBehaviour
 
             for (j = 0; j < pooledAmounts[i] - numOfChild; j++)
             {
-                newObj = (GameObject)Instantiate(pooledObjectsPrefabs[i]);
+                newObj = Instantiate(pooledObjectsPrefabs[i]);
                 newObj.SetActive(false);
                 objectList.Add(newObj);
                 if (pooledObjectsParents[i] != null)
@@ -121,7 +121,7 @@ public class ObjectPooler : MonoBehaviour
         }
         else if (allowGrowth)
         {
-            GameObject newObj = (GameObject)Instantiate(pooledObjectsPrefabs[positionPrefab]);
+            GameObject newObj = Instantiate(pooledObjectsPrefabs[positionPrefab]);
             newObj.SetActive(false);
             gameObjects.Add(newObj);
             if (pooledObjectsParents[positionPrefab] != null)

@@ -101,7 +101,7 @@ public class PlatformerLogic : MonoBehaviour
             backgroundScrollerScript = scroller.GetComponent<BackgroundScroller>();
         }
 
-        source = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
+        source = gameObject.AddComponent<AudioSource>();
     }
 
     // Use this for initialization

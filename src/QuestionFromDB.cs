@@ -12,7 +12,7 @@ public class QuestionFromDB
         answers = new List<Answer>();
         // Requires a Subject named "Generic"; First() throws if there is none.
         IEnumerable<Subject> s = GameSettings.ds.GetSubject("Generic");
-        genericSubject = s.Cast<Subject>().First().id;
+        genericSubject = s.First().id;
         // -1 marks that no subject is chosen yet, so the subject-based getters log an error and
         // return.
         selectedSubject = -1;
@@ -22,7 +22,7 @@ public class QuestionFromDB
     {
         answers = new List<Answer>();
         IEnumerable<Subject> s = GameSettings.ds.GetSubject("Generic");
-        genericSubject = s.Cast<Subject>().First().id;
+        genericSubject = s.First().id;
         SetSelectedSubject(subject);
     }
     // The question's id
@@ -80,7 +80,7 @@ public class QuestionFromDB
     public void SetSelectedSubject(string subject)
     {
         IEnumerable<Subject> s = GameSettings.ds.GetSubject(subject);
-        selectedSubject = s.Cast<Subject>().First().id;
+        selectedSubject = s.First().id;
     }
 
     /// <summary>
@@ -100,7 +100,7 @@ public class QuestionFromDB
         int nElements = questions.Count();
         // The upper bound is exclusive for ints, giving 0 to nElements-1.
         int index = UnityEngine.Random.Range(0, nElements);
-        Question q = questions.Cast<Question>().ElementAt(index);
+        Question q = questions.ElementAt(index);
         selectedSubject = q.subject;
         GetQuestionData(q);
     }
@@ -124,7 +124,7 @@ public class QuestionFromDB
 
         int nElements = questions.Count();
         int index = UnityEngine.Random.Range(0, nElements);
-        Question q = questions.Cast<Question>().ElementAt(index);
+        Question q = questions.ElementAt(index);
         GetQuestionData(q);
     }
 
@@ -148,7 +148,7 @@ public class QuestionFromDB
 
         int nElements = questions.Count();
         int index = UnityEngine.Random.Range(0, nElements);
-        Question q = questions.Cast<Question>().ElementAt(index);
+        Question q = questions.ElementAt(index);
         GetQuestionData(q);
     }
 
