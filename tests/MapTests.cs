@@ -1,4 +1,4 @@
-// J6 map, J7 island progress, J17 vault, J19 tutorial, J20 social: the host builds the first scene,
+// The map, island progress, the vault, the tutorial and social: the host builds the first scene,
 // then, as the game loads them, the objects that MapLogic, ZeppelinController, Cutscene and Vault use.
 using System.Collections.Generic;
 using System.Linq;

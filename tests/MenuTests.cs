@@ -1,4 +1,4 @@
-// Jobs J2 (language), J3 (main story), J4 (main menu) and J5 (settings and sound): the host builds
+// Language, the main story, the main menu, settings and sound: the host builds
 // the first scene and, as the game loads them, the objects that the menu scripts look up.
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// J9-J12: the four mini-games from their start. Each scene's objects are built under an inactive
+// The four mini-games from their start. Each scene's objects are built under an inactive
 // root that then wakes them, as a loaded scene does; the host taps and drags what it sees.
 using System;
 using System.Collections.Generic;
@@ -91,7 +91,7 @@ public class MiniGameTests
         Assert.Empty(Host.Exceptions);
     }
 
-    // J9 Design: the sliding puzzle on a 2048 x 2048 texture, slots 2.048 apart
+    // Design: the sliding puzzle on a 2048 x 2048 texture, slots 2.048 apart
 
     const float D = 2.048f;
 
@@ -177,7 +177,7 @@ public class MiniGameTests
         Assert.Empty(Host.Exceptions);
     }
 
-    // J10 Inventions: the patent puzzle
+    // Inventions: the patent puzzle
 
     // The prefabs: blueprint, invention, pieces (piece i right at i * 90 degrees), mounting space.
     static void Inventions(byte invention)
@@ -287,7 +287,7 @@ public class MiniGameTests
         Assert.Equal(new[] { 1.5f, -2.25f }, inventions[0][0]);
     }
 
-    // J11 Copyright: the notes
+    // Copyright: the notes
 
     // Strings at x -3, -1, 1, 3 moving down 5 per second with their notes; the zone from y -4 to
     // -2, the view from -5 to 5.
@@ -365,7 +365,7 @@ public class MiniGameTests
         Continues(2, 150);
     }
 
-    // J12 TradeMark: the colouring
+    // TradeMark: the colouring
 
     static Color Part(int part) { return Named("Part" + part).GetComponent<Renderer>().material.color; }
     static void Paint(int colour, float x, float y = 0)

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J18 manual, J21 mobile input, J22 motion, J23 ambience and readouts.
+// The manual, mobile input, motion, ambience and readouts.
 public class MotionTests
 {
     static readonly string[] Titles = { "Design Island", "Inventions Island", "Copyright Island", "Trademark Island" };

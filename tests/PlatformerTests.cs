@@ -1,4 +1,4 @@
-// J14 platformer, J15 runner. The host builds what the scripts look up ("Player" with GroundCheck,
+// The platformer and the runner. The host builds what the scripts look up ("Player" with GroundCheck,
 // "Game Logic", PickupUI on "Canvas", "Sounds", "Clouds", the camera, the pooler first as the scene
 // orders its scripts) and wires MobileInput and the player's events. No physics: the host flies the
 // player on the game's jump force, the way the game's velocity points, and sends the messages.

@@ -1,4 +1,4 @@
-// J13 (question) and J16 (turn-based combat): the host builds what the scripts look up as the scene
+// The question and the turn-based combat: the host builds what the scripts look up as the scene
 // loads; the test reads the language's shipped database to choose a right or a wrong answer.
 using System;
 using System.Collections.Generic;

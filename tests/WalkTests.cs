@@ -1,4 +1,4 @@
-// J8: the five walk scenes. The host builds what their scripts look up: "Character (0)" under
+// The five walk scenes. The host builds what their scripts look up: "Character (0)" under
 // "Character" (the camera on it), the menu of "Canvas" in WalkUI's fields, "NonObstacle" and
 // "Pirate_Final" for TradeMark, the interactable objects, and MobileInput's tap wired to WalkTo.
 using System;
