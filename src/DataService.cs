@@ -156,7 +156,6 @@ public class DataService
             WWW dbUnpacker = new WWW(string.Format("{0}/{1}", Application.streamingAssetsPath, dbName));
             if (!WaitForUnpack(dbUnpacker))
             {
-                dbUnpacker.Dispose();
                 return;
             }
             // WriteAllBytes replaces any existing file at the destination.
